@@ -1,0 +1,124 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using log4net;
+using Syrovio.Phone.Models;
+using Syrovio.Phone.Services;
+
+namespace Syrovio.Phone.Managers
+{
+    public class SocketServerReceiver : MachineReceiver
+    {
+        private static readonly ILog logger = LogManager.GetLogger(typeof(SocketServerReceiver));
+
+        Thread thread;
+        Socket socket;
+        Socket client;
+
+        public SocketServerReceiver()
+        {
+        }
+
+        protected override void OnStart()
+        {
+            thread = new Thread(new ThreadStart(ListenerThread));
+            thread.Start();
+        }
+
+        protected override void OnStop()
+        {
+            if (socket != null)
+            {
+                socket.Close();
+            }
+            if (client != null)
+            {
+                client.Close();
+            }
+        }
+
+        public override string Status
+        {
+            get
+            {
+                if (!isRunning)
+                {
+                    return "端口打开失败";
+                }
+                return "正常";
+            }
+        }
+
+        public override string ToString()
+        {
+            return "SocketServer:" + appSettingsManager.GetSetting("Receiver.SocketServer.Port")
+                + "," + appSettingsManager.GetSetting("Receiver.Machine.Name");
+        }
+
+        private void ListenerThread()
+        {
+            string ipAddressStr = "0.0.0.0";
+            int port = Convert.ToInt32(appSettingsManager.GetSetting("Receiver.SocketServer.Port"));
+            IPAddress ipAddress = IPAddress.Parse(ipAddressStr);
+            IPEndPoint ipEndPoint = new IPEndPoint(ipAddress, port);
+
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+
+            socket.Bind(ipEndPoint);
+            socket.Listen(10);
+            
+            while (isRunning)
+            {
+                try
+                {
+                    client = socket.Accept();
+                    
+                    Thread thread = new Thread(new ThreadStart(Service));
+                    thread.Start();
+                }
+                catch (ThreadAbortException)
+                {
+                }
+                catch (Exception e)
+                {
+                    logger.Error("", e);
+
+                    if (client != null)
+                    {
+                        client.Close();
+                    }
+                }
+            }
+        }
+
+        private void Service()
+        {
+            Socket curClient = client;
+            byte[] datas = new byte[1024];
+
+            while (isRunning)
+            {
+                try
+                {
+                    int recv = curClient.Receive(datas);
+                    string dataLine = Encoding.UTF8.GetString(datas, 0, recv).Trim();
+                    if (recv == 0)
+                    {
+                        isRunning = false;
+                    }
+                    logger.Info("SocketServer收到话单:" + dataLine);
+                    OnDataReceived(dataLine);
+                }
+                catch (ThreadAbortException)
+                {
+                }
+                catch (Exception e)
+                {
+                    logger.Error("", e);
+                }
+            }
+        }
+    }
+}
