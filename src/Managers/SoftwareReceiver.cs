@@ -31,7 +31,7 @@ namespace Syrovio.Phone.Managers
 
         public SoftwareReceiver()
         {
-            software = SoftwareManager.LoadSoftware(Util.GetDataDirectory() + "\\Softwares\\" + appSettingsManager.GetSetting("Receiver.Software.File"));
+            software = SoftwareManager.LoadSoftware(Path.Combine(Util.GetDataDirectory(), "Softwares", appSettingsManager.GetSetting("Receiver.Software.File")));
             interval = Convert.ToInt32(appSettingsManager.GetSetting("Receiver.Software.Interval"));
 
             string lastProcessDateStr = appSettingsManager.GetSetting("Receiver.Software.LastProcessDate");
@@ -57,7 +57,7 @@ namespace Syrovio.Phone.Managers
             }
             else if (software.Type == 1)
             {
-                dataFilePath = dataFilePath.Substring(0, dataFilePath.LastIndexOf("\\"));
+                dataFilePath = dataFilePath.Substring(0, dataFilePath.LastIndexOf(Path.DirectorySeparatorChar));
             }
         }
 
@@ -222,7 +222,7 @@ namespace Syrovio.Phone.Managers
             bool isFinish = true;
 
             string filename = date.ToString(software.FilenameFormat) + software.FilenameExt;
-            string fullFilename = dataFilePath + "\\" + filename;
+            string fullFilename = Path.Combine(dataFilePath, filename);
             FileInfo fileInfo = new FileInfo(fullFilename);
 
             if (!fileInfo.Exists)

@@ -43,7 +43,7 @@ namespace Syrovio.Phone.Managers
                 }
             });
             processDataTask.Start();
-            machine = MachineManager.LoadMachine(Util.GetDataDirectory() + "\\Machines\\" + appSettingsManager.GetSetting("Receiver.Machine.File"));
+            machine = MachineManager.LoadMachine(Path.Combine(Util.GetDataDirectory(), "Machines", appSettingsManager.GetSetting("Receiver.Machine.File")));
         }
 
         public override void Start()

@@ -226,7 +226,7 @@ namespace Syrovio.Phone.Forms
         private void openButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog fileDialog = new OpenFileDialog();
-            fileDialog.InitialDirectory = Syrovio.Phone.Utils.Util.GetDataDirectory() + "\\Softwares";
+            fileDialog.InitialDirectory = System.IO.Path.Combine(Syrovio.Phone.Utils.Util.GetDataDirectory(), "Softwares");
             fileDialog.Filter = "Xml Files(*.xml)|*.xml";
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
@@ -241,7 +241,7 @@ namespace Syrovio.Phone.Forms
             if (ValidateData())
             {
                 SaveFileDialog fileDialog = new SaveFileDialog();
-                fileDialog.InitialDirectory = Syrovio.Phone.Utils.Util.GetDataDirectory() + "\\Softwares";
+                fileDialog.InitialDirectory = System.IO.Path.Combine(Syrovio.Phone.Utils.Util.GetDataDirectory(), "Softwares");
                 fileDialog.Filter = "Xml Files(*.xml)|*.xml";
                 if (fileDialog.ShowDialog() == DialogResult.OK)
                 {

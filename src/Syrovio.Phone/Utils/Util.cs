@@ -59,7 +59,7 @@ namespace Syrovio.Phone.Utils
         {
             string path = Application.StartupPath;
 
-            return path.Substring(0, path.LastIndexOf("\\")) + "\\Data";
+            return path.Substring(0, path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + System.IO.Path.DirectorySeparatorChar + "Data";
         }
 
     }
