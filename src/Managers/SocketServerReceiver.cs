@@ -120,5 +120,23 @@ namespace Syrovio.Phone.Managers
                 }
             }
         }
+
+        protected override void SendData(string data)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(data);
+            SendData(bytes, 0, bytes.Length);
+        }
+
+        protected override void SendData(byte[] data, int offset, int count)
+        {
+            try
+            {
+                client.Send(data, offset, count, SocketFlags.None);
+            }
+            catch (Exception ex)
+            {
+                logger.Error("SocketServer发送数据异常", ex);
+            }
+        }
     }
 }

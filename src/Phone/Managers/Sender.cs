@@ -64,6 +64,11 @@ namespace Syrovio.Phone.Managers
         {
             isRunning = true;
             OnStart();
+            if (!thread.IsAlive)
+            {
+                thread = new Thread(new ThreadStart(SenderThead));
+                thread.Start();
+            }
         }
 
         protected virtual void OnStart()

@@ -98,6 +98,24 @@ namespace Syrovio.Phone.Managers
             }
         }
 
+        protected override void SendData(string data)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(data);
+            SendData(bytes, 0, bytes.Length);
+        }
+
+        protected override void SendData(byte[] data, int offset, int count)
+        {
+            try
+            {
+                socket.Send(data, offset, count, SocketFlags.None);
+            }
+            catch (Exception ex)
+            {
+                logger.Error("SocketClient发送数据异常", ex);
+            }
+        }
+
 
     }
 }
