@@ -13,5 +13,5 @@ psql_admin() { su postgres -c "psql -tAc \"$1\""; }
 for db in "${@:-syrovio_phone}"; do
     [ "$(psql_admin "SELECT 1 FROM pg_database WHERE datname='$db'")" = 1 ] \
         || psql_admin "CREATE DATABASE $db OWNER syrovio"
-    PGPASSWORD=syrovio psql -h 127.0.0.1 -U syrovio -d "$db" -v ON_ERROR_STOP=1 -q -o /dev/null -f src/Data/syrovio_phone.sql
+    PGPASSWORD=syrovio PGOPTIONS=--client-min-messages=warning psql -h 127.0.0.1 -U syrovio -d "$db" -v ON_ERROR_STOP=1 -q -o /dev/null -f src/Data/syrovio_phone.sql
 done
