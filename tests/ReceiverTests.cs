@@ -147,6 +147,12 @@ namespace Syrovio.Phone.Tests
                     Assert.Equal("正常", receiver.Status);
                     SendLinesAndCheckStoredOnce(pbx.GetStream());
                 }
+                // 话单机断开后，定时检查重新连接
+                Assert.True(TestDb.WaitFor(() => !receiver.IsRunning));
+                Assert.Equal("连接服务器失败", receiver.Status);
+                receiver.Check();
+                Assert.True(pbxListener.Pending());
+                Assert.Equal("正常", receiver.Status);
             }
             finally
             {
