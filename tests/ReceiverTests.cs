@@ -96,6 +96,19 @@ namespace Syrovio.Phone.Tests
         }
 
         /// <summary>
+        /// 测试用话单机：在端口上监听，程序作为客户端连接它
+        /// </summary>
+        private static TcpListener StartPbx(int port, string machineFile)
+        {
+            TcpListener pbxListener = new TcpListener(IPAddress.Loopback, port);
+            pbxListener.Start();
+            TestDb.Setting("Receiver.Machine.File", machineFile);
+            TestDb.Setting("Receiver.SocketClient.IP", "127.0.0.1");
+            TestDb.Setting("Receiver.SocketClient.Port", port.ToString());
+            return pbxListener;
+        }
+
+        /// <summary>
         /// 同一话单再来一次不重复保存；后一条已保存说明前一条已处理
         /// </summary>
         private static void SendLinesAndCheckStoredOnce(NetworkStream pbx)
@@ -133,11 +146,7 @@ namespace Syrovio.Phone.Tests
         [Fact]
         public void SocketClientReceiverStoresEachLineOnceWithItsCharge()
         {
-            TcpListener pbxListener = new TcpListener(IPAddress.Loopback, 19101);
-            pbxListener.Start();
-            TestDb.Setting("Receiver.Machine.File", WriteFile("machine.xml", CharMachine));
-            TestDb.Setting("Receiver.SocketClient.IP", "127.0.0.1");
-            TestDb.Setting("Receiver.SocketClient.Port", "19101");
+            TcpListener pbxListener = StartPbx(19101, WriteFile("machine.xml", CharMachine));
             SocketClientReceiver receiver = new SocketClientReceiver();
             receiver.Start();
             try
@@ -198,12 +207,8 @@ namespace Syrovio.Phone.Tests
         [Fact]
         public void PmsListenerSendsCommandsToThePbx()
         {
-            TcpListener pbxListener = new TcpListener(IPAddress.Loopback, 19102);
-            pbxListener.Start();
+            TcpListener pbxListener = StartPbx(19102, WriteFile("machine.xml", CharMachine));
             TestDb.Setting("Receiver.Type", Receiver.RECEIVER_SOCKET_CLIENT);
-            TestDb.Setting("Receiver.Machine.File", WriteFile("machine.xml", CharMachine));
-            TestDb.Setting("Receiver.SocketClient.IP", "127.0.0.1");
-            TestDb.Setting("Receiver.SocketClient.Port", "19102");
             TestDb.Setting("PMS.Listener.Port", "19103");
             Receiver receiver = AppManager.GetInstance().Receiver;
             receiver.Start();
@@ -237,12 +242,8 @@ namespace Syrovio.Phone.Tests
         [Fact]
         public void HexCommandReachesThePbxAsBytes()
         {
-            TcpListener pbxListener = new TcpListener(IPAddress.Loopback, 19104);
-            pbxListener.Start();
-            TestDb.Setting("Receiver.Machine.File", WriteFile("hex.xml", CharMachine.Replace("字符方式", "十六进制方式")
+            TcpListener pbxListener = StartPbx(19104, WriteFile("hex.xml", CharMachine.Replace("字符方式", "十六进制方式")
                 .Replace("[Char2][CRCStart]WA{[PhoneNo]}{[HH]:00}{[MM]:00}[CRCEnd][CRC][Char3]", "0x02 [PhoneNo] [HH] [MM] 0x03")));
-            TestDb.Setting("Receiver.SocketClient.IP", "127.0.0.1");
-            TestDb.Setting("Receiver.SocketClient.Port", "19104");
             SocketClientReceiver receiver = new SocketClientReceiver();
             receiver.Start();
             try
