@@ -129,18 +129,66 @@ namespace Syrovio.Phone.Tests
             TestDb.Setting("Receiver.Machine.File", WriteFile("machine.xml", CharMachine));
             TestDb.Setting("Receiver.SocketServer.Port", "19100");
             SocketServerReceiver receiver = new SocketServerReceiver();
+            // 端口被占用时报告打开失败，空出后定时检查重新打开
+            TcpListener other = new TcpListener(IPAddress.Any, 19100);
+            other.Start();
             receiver.Start();
             try
             {
+                Assert.True(TestDb.WaitFor(() => !receiver.IsRunning));
+                Assert.Equal("端口打开失败", receiver.Status);
+                other.Stop();
+                receiver.Check();
                 using (TcpClient pbx = Connect(19100))
                 {
                     SendLinesAndCheckStoredOnce(pbx.GetStream());
+                }
+                // 两个连接几乎同时接入，各自的话单都收到；一个断开只关闭它自己的连接，接收器照常运行
+                using (TcpClient first = Connect(19100))
+                using (TcpClient second = Connect(19100))
+                {
+                    Write(first.GetStream(), "8204" + Line.Substring(4));
+                    Write(second.GetStream(), "8205" + Line.Substring(4));
+                    second.Client.Shutdown(SocketShutdown.Send);
+                    second.ReceiveTimeout = 5000;
+                    Assert.Equal(0, second.GetStream().Read(new byte[1], 0, 1));
+                    Write(first.GetStream(), "8206" + Line.Substring(4));
+                    Assert.True(TestDb.WaitFor(() => TestDb.BillCount("call_number IN ('8204', '8205', '8206')") == 3));
+                    Assert.True(receiver.IsRunning);
                 }
             }
             finally
             {
                 receiver.Stop();
+                other.Stop();
             }
+        }
+
+        /// <summary>
+        /// 测试用接收器：直接交给话单处理
+        /// </summary>
+        private class LineReceiver : MachineReceiver
+        {
+            public void Receive(string line)
+            {
+                OnDataReceived(line);
+            }
+        }
+
+        [Fact]
+        public void TwelveHourClockStartTimes()
+        {
+            TestDb.Setting("Receiver.Machine.File", WriteFile("ampm.xml", CharMachine.Replace(
+                "<CallStartTimeAmPmStart>-1</CallStartTimeAmPmStart><CallStartTimeAmPmEnd>-1</CallStartTimeAmPmEnd>",
+                "<CallStartTimeAmPmStart>55</CallStartTimeAmPmStart><CallStartTimeAmPmEnd>56</CallStartTimeAmPmEnd>")));
+            LineReceiver receiver = new LineReceiver();
+            receiver.Receive("8207  02012345678         2026-12-11 12:05:00 00:00:30 AM");
+            receiver.Receive("8208  02012345678         2026-12-11 12:05:00 00:00:30 PM");
+            receiver.Receive("8209  02012345678         2026-12-11 01:05:00 00:00:30 PM");
+            Assert.True(TestDb.WaitFor(() => TestDb.BillCount("call_number IN ('8207', '8208', '8209')") == 3));
+            Assert.Equal(1, TestDb.BillCount("call_number = '8207' AND call_start_time = '2026-12-11 00:05:00'"));
+            Assert.Equal(1, TestDb.BillCount("call_number = '8208' AND call_start_time = '2026-12-11 12:05:00'"));
+            Assert.Equal(1, TestDb.BillCount("call_number = '8209' AND call_start_time = '2026-12-11 13:05:00'"));
         }
 
         [Fact]
@@ -289,6 +337,12 @@ namespace Syrovio.Phone.Tests
             AssertSameProperties(software, storedSoftware);
             Assert.Equal("yyyyMMdd", storedSoftware.FilenameFormat);
             Assert.Equal(54, storedSoftware.MoneyStart);
+
+            // 读写出错时告知调用者，写了一半的文件也已关闭
+            Assert.ThrowsAny<Exception>(() => MachineManager.LoadMachine(Path.Combine(dir, "missing.xml")));
+            machine.SetPhoneClassCommand = null;
+            Assert.ThrowsAny<Exception>(() => MachineManager.StoreMachine(Path.Combine(dir, "machine3.xml"), machine));
+            File.Open(Path.Combine(dir, "machine3.xml"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
     }
 }

@@ -82,6 +82,39 @@ namespace Syrovio.Phone.Tests
             }
         }
 
+        /// <summary>
+        /// 测试用发送器：第一次发送时出错（如数据库暂时不可用），之后按测试用PMS回复
+        /// </summary>
+        private class FailingOnceSender : Sender
+        {
+            private int sends;
+
+            protected override string Send(PhoneBill phoneBill)
+            {
+                if (sends++ == 0)
+                {
+                    throw new InvalidOperationException("数据库暂时不可用");
+                }
+                return Answer(phoneBill.CallNumber);
+            }
+        }
+
+        [Fact]
+        public void SenderStopsOnAnErrorAndCheckStartsItAgain()
+        {
+            Sender sender = new FailingOnceSender();
+            try
+            {
+                Assert.True(TestDb.WaitFor(() => !sender.IsRunning));
+                Assert.True(TestDb.WaitFor(() => { sender.Check(); return sender.IsRunning && TestDb.BillCount("is_sended") == 2; }));
+                AssertMarkedWithTheAnswers();
+            }
+            finally
+            {
+                sender.Stop();
+            }
+        }
+
         [Fact]
         public void ClientSenderSendsUnsentBillsOverTcp()
         {

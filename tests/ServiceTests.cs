@@ -72,6 +72,9 @@ namespace Syrovio.Phone.Tests
             SaveArea("075", "广东", appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_LOCAL_ID), null);
             SaveArea("0755", "深圳", shenzhen, null);
             SaveArea("0898", "海南", appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_DOMESTIC_ID), "夜间");
+            appManager.PhoneRateService.SaveOrUpdatePhoneArea(new PhoneArea { Code = "0571", Name = "杭州", Type = PhoneArea.TYPE_DOMESTIC,
+                PhoneRate = appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_DOMESTIC_ID), PhoneRate2 = appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_IP_ID),
+                DiscountPeriodCode = "夜间" });
             appManager.PhoneRateService.SaveOrUpdatePhoneAreaPrefix(new PhoneAreaPrefix { Code = "17951", Type = 1 });
             SavePeriod(DiscountPeriod.TYPE_EVERYDAY, null, new DateTime(2000, 1, 1), 0.10m);
             SavePeriod(DiscountPeriod.TYPE_WEEK, "星期六", new DateTime(2000, 1, 1), 0.05m);
@@ -96,6 +99,8 @@ namespace Syrovio.Phone.Tests
             Assert.Equal(0.10m, Charge(service, "0898123456", new DateTime(2026, 12, 26, 21, 0, 0), 90).Money);
             Assert.Equal(0.20m, Charge(service, "0898123456", new DateTime(2026, 12, 23, 21, 0, 0), 90).Money);
             Assert.Equal(0.60m, Charge(service, "0898123456", wednesday, 90).Money);
+            // 有第二费率时优惠时段的话费只计一次，第二费率（IP）照常 2 个单位 0.60
+            Assert.Equal(0.80m, Charge(service, "0571123456", new DateTime(2026, 12, 23, 21, 0, 0), 90).Money);
         }
 
         [Fact]

@@ -66,8 +66,17 @@ namespace Syrovio.Phone.Managers
 
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
-            socket.Bind(ipEndPoint);
-            socket.Listen(10);
+            try
+            {
+                socket.Bind(ipEndPoint);
+                socket.Listen(10);
+            }
+            catch (Exception e)
+            {
+                logger.Error("SocketServer端口打开失败:" + port, e);
+                isRunning = false;
+                return;
+            }
             
             while (isRunning)
             {
@@ -75,8 +84,8 @@ namespace Syrovio.Phone.Managers
                 {
                     client = socket.Accept();
                     
-                    Thread thread = new Thread(new ThreadStart(Service));
-                    thread.Start();
+                    Thread thread = new Thread(new ParameterizedThreadStart(Service));
+                    thread.Start(client);
                 }
                 catch (ThreadAbortException)
                 {
@@ -93,9 +102,9 @@ namespace Syrovio.Phone.Managers
             }
         }
 
-        private void Service()
+        private void Service(object state)
         {
-            Socket curClient = client;
+            Socket curClient = (Socket)state;
             byte[] datas = new byte[1024];
 
             while (isRunning)
@@ -106,7 +115,7 @@ namespace Syrovio.Phone.Managers
                     string dataLine = Encoding.UTF8.GetString(datas, 0, recv).Trim();
                     if (recv == 0)
                     {
-                        isRunning = false;
+                        break;
                     }
                     logger.Info("SocketServer收到话单:" + dataLine);
                     OnDataReceived(dataLine);
@@ -117,8 +126,10 @@ namespace Syrovio.Phone.Managers
                 catch (Exception e)
                 {
                     logger.Error("", e);
+                    break;
                 }
             }
+            curClient.Close();
         }
 
         protected override void SendData(string data)

@@ -122,7 +122,14 @@ namespace Syrovio.Phone.Managers
                     if (isFinishAllProcess)
                     {
                         lastProcessDate = tmp;
-                        appSettingsManager.UpdateSetting("Receiver.Software.LastProcessDate", tmp.ToString("yyyy-MM-dd"));
+                        try
+                        {
+                            appSettingsManager.UpdateSetting("Receiver.Software.LastProcessDate", tmp.ToString("yyyy-MM-dd"));
+                        }
+                        catch (Exception e)
+                        {
+                            logger.Error("", e);
+                        }
                     }
                 }
 

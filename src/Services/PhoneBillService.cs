@@ -25,6 +25,7 @@ namespace Syrovio.Phone.Services
         private PhoneArea defaultLocalPhoneArea;
         private PhoneArea defaultDomesticPhoneArea;
         private PhoneArea defaultOverseasPhoneArea;
+        private static Random rd = new Random();
 
         public PhoneBillService()
         {
@@ -83,7 +84,6 @@ namespace Syrovio.Phone.Services
             // 計算ID
             DateTime now = DateTime.Now;
             int n = 10;
-            Random rd = new Random();
             phoneBill.ID = phoneBill.CallStartTime.ToString("yyMMddHHmmss")
                 + (now.Millisecond + 1000).ToString().Substring(1, 3)
                 + rd.Next(n).ToString() + rd.Next(n).ToString() + rd.Next(n).ToString()
@@ -266,7 +266,8 @@ namespace Syrovio.Phone.Services
             int n = 0;
             bool isMatch = false;
 
-            string discountPeriodCode = GetDiscountPeriodCode(phoneArea);
+            // 优惠时段的话费与费率无关，只计入第一费率，第二费率照常计算
+            string discountPeriodCode = phoneRate == phoneArea.PhoneRate ? GetDiscountPeriodCode(phoneArea) : null;
             if (discountPeriodCode != null)
             {
                 int callStartTimeInt = Convert.ToInt32((phoneBill.CallStartTime).ToString("HHmmss"));

@@ -74,9 +74,10 @@ namespace Syrovio.Phone.Managers
 
         public static void StoreSoftware(string fileName, Software software)
         {
+            XmlTextWriter xmlTextWriter = null;
             try
             {
-                XmlTextWriter xmlTextWriter = new XmlTextWriter(fileName, null);
+                xmlTextWriter = new XmlTextWriter(fileName, null);
                 xmlTextWriter.Formatting = Formatting.Indented;
                 xmlTextWriter.WriteStartDocument();
                 xmlTextWriter.WriteStartElement("PhoneSystem");
@@ -124,6 +125,13 @@ namespace Syrovio.Phone.Managers
             catch (Exception ex)
             {
                 logger.Error("", ex);
+            }
+            finally
+            {
+                if (xmlTextWriter != null)
+                {
+                    xmlTextWriter.Close();
+                }
             }
         }
 

@@ -289,6 +289,10 @@ namespace Syrovio.Phone.Managers
                 {
                     callStartTime = callStartTime.AddHours(12.0);
                 }
+                else if (ampm.Equals("AM") && callStartTime.Hour == 12)
+                {
+                    callStartTime = callStartTime.AddHours(-12.0);
+                }
             }
             int callTimeSpan = 0;
             if (machine.ContainCallEndTime)
@@ -499,11 +503,11 @@ namespace Syrovio.Phone.Managers
         public override void SetPhoneClass(string phoneNo, int phoneClass)
         {
             string command = machine.SetPhoneClassCommand;
-            phoneClass = machine.PhoneClassDict[phoneClass];
             if (command == null || command.Length == 0)
             {
                 return;
             }
+            phoneClass = machine.PhoneClassDict[phoneClass];
             if (machine.CommandSendType == "字符方式")
             {
                 command = command.Replace("[PhoneNo]", "0");
@@ -584,7 +588,7 @@ namespace Syrovio.Phone.Managers
 
         private string ProcessAscii(string command)
         {
-            Regex r = new Regex(@"\[Char(\d)\]");
+            Regex r = new Regex(@"\[Char(\d+)\]");
             MatchCollection mc = r.Matches(command);
             foreach (Match m in mc)
             {

@@ -128,29 +128,38 @@ namespace Syrovio.Phone.Managers
 
         private void SenderThead()
         {
-            while (isRunning)
+            try
             {
-                isSendError = false;
-                IList<PhoneBill> unSended = phoneBillService.GetUnSended();
-                foreach (PhoneBill phoneBill in unSended)
+                while (isRunning)
                 {
-                    if (!isSendError)
+                    isSendError = false;
+                    IList<PhoneBill> unSended = phoneBillService.GetUnSended();
+                    foreach (PhoneBill phoneBill in unSended)
                     {
-                        string result = Send(phoneBill);
-                        if (result == RESULT_SUCCESS || result == RESULT_FAIL)
+                        if (!isSendError)
                         {
-                            phoneBill.IsSended = true;
-                            phoneBill.SendResult = result;
-                            phoneBillService.UpdatePhoneBill(phoneBill);
+                            string result = Send(phoneBill);
+                            if (result == RESULT_SUCCESS || result == RESULT_FAIL)
+                            {
+                                phoneBill.IsSended = true;
+                                phoneBill.SendResult = result;
+                                phoneBillService.UpdatePhoneBill(phoneBill);
+                            }
                         }
-                    }
 
+                    }
+                    try
+                    {
+                        Thread.Sleep(60 * 1000);
+                    }
+                    catch { }
                 }
-                try
-                {
-                    Thread.Sleep(60 * 1000);
-                }
-                catch { }
+            }
+            catch (Exception ex)
+            {
+                //出错后停止，由Check重新启动
+                logger.Error("发送话单出错", ex);
+                isRunning = false;
             }
         }
 

@@ -84,6 +84,7 @@ namespace Syrovio.Phone.Managers
                     if (length == 0)
                     {
                         isRunning = false;
+                        break;
                     }
                     string data = Encoding.UTF8.GetString(s, 0, length).Trim();
                     logger.Info("SocketClient收到话单:" + data);
@@ -94,6 +95,8 @@ namespace Syrovio.Phone.Managers
                 catch(Exception ex)
                 {
                     logger.Error("", ex);
+                    isRunning = false;
+                    break;
                 }    
             }
         }

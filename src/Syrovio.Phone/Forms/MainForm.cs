@@ -62,9 +62,16 @@ namespace Syrovio.Phone.Forms
         private void phoneClassMenuItem_Click(object sender, EventArgs e)
         {
             string fileName = Path.Combine(Util.GetDataDirectory(), "Machines", appManager.AppSettingsManager.GetSetting("Receiver.Machine.File"));
-            Machine machine = MachineManager.LoadMachine(fileName);
-            new PhoneClassForm(machine.PhoneClassDict).ShowDialog(this);
-            MachineManager.StoreMachine(fileName, machine);
+            try
+            {
+                Machine machine = MachineManager.LoadMachine(fileName);
+                new PhoneClassForm(machine.PhoneClassDict).ShowDialog(this);
+                MachineManager.StoreMachine(fileName, machine);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "分级等级设置", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
     }
 }

@@ -241,7 +241,7 @@ namespace Syrovio.Phone.Managers
                 case "2":
                     return StopBits.Two;
                 default:
-                    return StopBits.None;
+                    return StopBits.One;
             }
         }
 

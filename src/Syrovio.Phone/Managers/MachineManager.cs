@@ -247,7 +247,8 @@ namespace Syrovio.Phone.Managers
             }
             catch (Exception ex)
             {
-                logger.Error("", ex);
+                logger.Error("话单机定义加载失败:" + fileName, ex);
+                throw;
             }
             
             return machine;
@@ -256,9 +257,10 @@ namespace Syrovio.Phone.Managers
         // 把机型实体对象保存为XML文件，调用时需要传入XML文件路径和机型对象
         public static void StoreMachine(String fileName, Machine machine)
         {
+            XmlTextWriter writer = null;
             try
             {
-                XmlTextWriter writer = new XmlTextWriter(fileName, null);
+                writer = new XmlTextWriter(fileName, null);
                 writer.Formatting = Formatting.Indented;
 
                 // start document
@@ -380,7 +382,15 @@ namespace Syrovio.Phone.Managers
             }
             catch (Exception ex)
             {
-                logger.Error("", ex);
+                logger.Error("话单机定义保存失败:" + fileName, ex);
+                throw;
+            }
+            finally
+            {
+                if (writer != null)
+                {
+                    writer.Close();
+                }
             }
         }
     }

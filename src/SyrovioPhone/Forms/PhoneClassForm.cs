@@ -30,6 +30,15 @@ namespace Syrovio.Phone.Forms
 
         private void PhoneClassForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            //有一项不是数字时不关闭，也不改动分级
+            int phoneClass;
+            if (!int.TryParse(noneClassTextBox.Text.Trim(), out phoneClass) || !int.TryParse(localClassTextBox.Text.Trim(), out phoneClass)
+                || !int.TryParse(domesticClassTextBox.Text.Trim(), out phoneClass) || !int.TryParse(overseasClassTextBox.Text.Trim(), out phoneClass))
+            {
+                MessageBox.Show("分级等级必须是数字", "分级等级设置", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                e.Cancel = true;
+                return;
+            }
             phoneClassDict[0] = Convert.ToInt32(noneClassTextBox.Text.Trim());
             phoneClassDict[1] = Convert.ToInt32(localClassTextBox.Text.Trim());
             phoneClassDict[2] = Convert.ToInt32(domesticClassTextBox.Text.Trim());
