@@ -6,7 +6,7 @@ cd "$(dirname "$0")/.."
 if ! command -v mono >/dev/null || ! command -v pg_ctlcluster >/dev/null; then
     apt-get update && apt-get install -y mono-complete postgresql
 fi
-pg_ctlcluster 15 main status >/dev/null 2>&1 || pg_ctlcluster 15 main start
+pg_isready -q || pg_ctlcluster 15 main start
 psql_admin() { su postgres -c "psql -tAc \"$1\""; }
 [ "$(psql_admin "SELECT 1 FROM pg_roles WHERE rolname='syrovio'")" = 1 ] \
     || psql_admin "CREATE ROLE syrovio LOGIN PASSWORD 'syrovio'"
