@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -16,9 +17,11 @@ namespace Syrovio.Phone.Managers
         Thread thread;
         Socket socket;
         Socket client;
+        List<Socket> clients;
 
         public SocketServerReceiver()
         {
+            clients = new List<Socket>();
         }
 
         protected override void OnStart()
@@ -33,9 +36,12 @@ namespace Syrovio.Phone.Managers
             {
                 socket.Close();
             }
-            if (client != null)
+            lock (clients)
             {
-                client.Close();
+                foreach (Socket c in clients)
+                {
+                    c.Close();
+                }
             }
         }
 
@@ -83,6 +89,10 @@ namespace Syrovio.Phone.Managers
                 try
                 {
                     client = socket.Accept();
+                    lock (clients)
+                    {
+                        clients.Add(client);
+                    }
                     
                     Thread thread = new Thread(new ParameterizedThreadStart(Service));
                     thread.Start(client);
@@ -130,6 +140,10 @@ namespace Syrovio.Phone.Managers
                 }
             }
             curClient.Close();
+            lock (clients)
+            {
+                clients.Remove(curClient);
+            }
         }
 
         protected override void SendData(string data)
