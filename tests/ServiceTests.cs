@@ -44,10 +44,10 @@ namespace Syrovio.Phone.Tests
             return rate;
         }
 
-        private void SaveArea(string code, string name, PhoneRate rate, string discountPeriodCode)
+        private void SaveArea(string code, string name, PhoneRate rate, string discountPeriodCode, PhoneRate rate2 = null)
         {
             appManager.PhoneRateService.SaveOrUpdatePhoneArea(new PhoneArea { Code = code, Name = name, Type = PhoneArea.TYPE_DOMESTIC,
-                PhoneRate = rate, DiscountPeriodCode = discountPeriodCode });
+                PhoneRate = rate, PhoneRate2 = rate2, DiscountPeriodCode = discountPeriodCode });
         }
 
         private void SavePeriod(string type, string week, DateTime date, decimal unitRate)
@@ -72,9 +72,7 @@ namespace Syrovio.Phone.Tests
             SaveArea("075", "广东", appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_LOCAL_ID), null);
             SaveArea("0755", "深圳", shenzhen, null);
             SaveArea("0898", "海南", appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_DOMESTIC_ID), "夜间");
-            appManager.PhoneRateService.SaveOrUpdatePhoneArea(new PhoneArea { Code = "0571", Name = "杭州", Type = PhoneArea.TYPE_DOMESTIC,
-                PhoneRate = appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_DOMESTIC_ID), PhoneRate2 = appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_IP_ID),
-                DiscountPeriodCode = "夜间" });
+            SaveArea("0571", "杭州", appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_DOMESTIC_ID), "夜间", appManager.PhoneRateDao.Get(PhoneRate.DEFAULT_IP_ID));
             appManager.PhoneRateService.SaveOrUpdatePhoneAreaPrefix(new PhoneAreaPrefix { Code = "17951", Type = 1 });
             SavePeriod(DiscountPeriod.TYPE_EVERYDAY, null, new DateTime(2000, 1, 1), 0.10m);
             SavePeriod(DiscountPeriod.TYPE_WEEK, "星期六", new DateTime(2000, 1, 1), 0.05m);
