@@ -60,11 +60,12 @@ namespace Syrovio.Phone.Managers
         /// <summary>
         /// 启动
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void Start()
         {
             isRunning = true;
             OnStart();
-            if (!thread.IsAlive)
+            if (thread == null || !thread.IsAlive)
             {
                 thread = new Thread(new ThreadStart(SenderThead));
                 thread.Start();
@@ -157,9 +158,13 @@ namespace Syrovio.Phone.Managers
             }
             catch (Exception ex)
             {
-                //出错后停止，由Check重新启动
+                //出错后停止，由Check重新启动（线程即将结束，Start须创建新线程）
                 logger.Error("发送话单出错", ex);
-                isRunning = false;
+                lock (this)
+                {
+                    isRunning = false;
+                    thread = null;
+                }
             }
         }
 
