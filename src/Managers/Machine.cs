@@ -319,7 +319,7 @@ namespace Syrovio.Phone.Managers
             get { return billTypeEnd; }
             set { billTypeEnd = value; }
         }
-        public int BilTypeLength
+        public int BillTypeLength
         {
             get { return billTypeEnd - billTypeStart + 1; }
         }

@@ -215,7 +215,7 @@ namespace Syrovio.Phone.Managers
             //1）话单类型
             if (machine.BillTypeEnd != -1)
             {
-                string billType = data.Substring(machine.BillTypeStart, machine.BilTypeLength).Trim();
+                string billType = data.Substring(machine.BillTypeStart, machine.BillTypeLength).Trim();
                 BillType bt = machine.BillTypeDict[billType];
                 if (!bt.IsCharge)
                 {

@@ -38,7 +38,7 @@ namespace Syrovio.Phone.Managers
             phoneBillService = appManager.PhoneBillService;
             type = appSettingsManager.GetSetting("PMS.Sender.Type");
             accountType = appSettingsManager.GetSetting("PMS.Sender.AccountType");
-            thread = new Thread(new ThreadStart(SenderThead));
+            thread = new Thread(new ThreadStart(SenderThread));
             thread.Start();
         }
 
@@ -67,7 +67,7 @@ namespace Syrovio.Phone.Managers
             OnStart();
             if (thread == null || !thread.IsAlive)
             {
-                thread = new Thread(new ThreadStart(SenderThead));
+                thread = new Thread(new ThreadStart(SenderThread));
                 thread.Start();
             }
         }
@@ -127,7 +127,7 @@ namespace Syrovio.Phone.Managers
             }
         }
 
-        private void SenderThead()
+        private void SenderThread()
         {
             try
             {

@@ -197,17 +197,17 @@ namespace Syrovio.Phone.Services
         /// <returns></returns>
         private string GetStandardCalledNumber(string calledNumber)
         {
-            foreach (PhoneAreaPrefix child_phoneAreaPrefix in phoneAreaPrefixes)
+            foreach (PhoneAreaPrefix phoneAreaPrefix in phoneAreaPrefixes)
             {
-                if (calledNumber.IndexOf(child_phoneAreaPrefix.Code) == 0)
+                if (calledNumber.IndexOf(phoneAreaPrefix.Code) == 0)
                 {
-                    calledNumber = calledNumber.Substring(child_phoneAreaPrefix.Code.Length);
-                    if (child_phoneAreaPrefix.Type == 2)
+                    calledNumber = calledNumber.Substring(phoneAreaPrefix.Code.Length);
+                    if (phoneAreaPrefix.Type == 2)
                     {
                         // 国家代码的 “00” 引导符号
                         calledNumber = "00" + calledNumber;
                     }
-                    else if (child_phoneAreaPrefix.Type == 1)
+                    else if (phoneAreaPrefix.Type == 1)
                     {
                         // 区号的 “0” 引导符号
                         calledNumber = "0" + calledNumber;
@@ -228,18 +228,18 @@ namespace Syrovio.Phone.Services
         {
             int maxCodeLength = 0;
             PhoneArea calledPhoneArea = null;
-            foreach (PhoneArea phone_area in phoneAreas)
+            foreach (PhoneArea phoneArea in phoneAreas)
             {
-                if (phone_area.Code != null)
+                if (phoneArea.Code != null)
                 {
-                    int phoneAreaCodeLength = phone_area.Code.Length;
+                    int phoneAreaCodeLength = phoneArea.Code.Length;
                     if (calledNumber.Length >= phoneAreaCodeLength // 被叫号码长度 >= 分区代码长度
-                        && calledNumber.Substring(0, phoneAreaCodeLength) == phone_area.Code // 被叫号码开始部分 = 分区代码
+                        && calledNumber.Substring(0, phoneAreaCodeLength) == phoneArea.Code // 被叫号码开始部分 = 分区代码
                         && phoneAreaCodeLength > maxCodeLength // 分区代码长度> 前面的分区代码的最大长度
                     )
                     {
                         maxCodeLength = phoneAreaCodeLength;
-                        calledPhoneArea = phone_area;
+                        calledPhoneArea = phoneArea;
                     }
                 }
             }
