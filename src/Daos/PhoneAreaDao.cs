@@ -15,11 +15,11 @@ namespace Syrovio.Phone.Daos
             IList<ICriterion> c = new List<ICriterion>();
             c.Add(Restrictions.Eq("Type", type));
             string code = null;
-            if(type == 1)
+            if(type == Models.PhoneArea.TYPE_DOMESTIC)
             {
                 code = "0";
             }
-            else if(type == 2)
+            else if(type == Models.PhoneArea.TYPE_OVERSEAS)
             {
                 code = "00";
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using log4net;
+using Syrovio.Phone.Managers;
 
 namespace Syrovio.Phone.Forms
 {
@@ -22,10 +23,10 @@ namespace Syrovio.Phone.Forms
         private void Init()
         {
             //初始化控件状态
-            noneClassTextBox.Text = phoneClassDict[0].ToString();
-            localClassTextBox.Text = phoneClassDict[1].ToString();
-            domesticClassTextBox.Text = phoneClassDict[2].ToString();
-            overseasClassTextBox.Text = phoneClassDict[3].ToString();
+            noneClassTextBox.Text = phoneClassDict[Machine.PHONE_CLASS_NONE].ToString();
+            localClassTextBox.Text = phoneClassDict[Machine.PHONE_CLASS_LOCAL].ToString();
+            domesticClassTextBox.Text = phoneClassDict[Machine.PHONE_CLASS_DOMESTIC].ToString();
+            overseasClassTextBox.Text = phoneClassDict[Machine.PHONE_CLASS_OVERSEAS].ToString();
         }
 
         private void PhoneClassForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -39,10 +40,10 @@ namespace Syrovio.Phone.Forms
                 e.Cancel = true;
                 return;
             }
-            phoneClassDict[0] = Convert.ToInt32(noneClassTextBox.Text.Trim());
-            phoneClassDict[1] = Convert.ToInt32(localClassTextBox.Text.Trim());
-            phoneClassDict[2] = Convert.ToInt32(domesticClassTextBox.Text.Trim());
-            phoneClassDict[3] = Convert.ToInt32(overseasClassTextBox.Text.Trim());
+            phoneClassDict[Machine.PHONE_CLASS_NONE] = Convert.ToInt32(noneClassTextBox.Text.Trim());
+            phoneClassDict[Machine.PHONE_CLASS_LOCAL] = Convert.ToInt32(localClassTextBox.Text.Trim());
+            phoneClassDict[Machine.PHONE_CLASS_DOMESTIC] = Convert.ToInt32(domesticClassTextBox.Text.Trim());
+            phoneClassDict[Machine.PHONE_CLASS_OVERSEAS] = Convert.ToInt32(overseasClassTextBox.Text.Trim());
         }
     }
 }

@@ -117,11 +117,11 @@ namespace Syrovio.Phone.Managers
             {
                 return;
             }
-            if (machine.CommandSendType == "字符方式")
+            if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_CHAR)
             {
                 SendData(command);
             }
-            else if (machine.CommandSendType == "十六进制方式")
+            else if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_HEX)
             {
                 string[] s = command.Split(' ');
                 byte[] bytes = new byte[s.Length];
@@ -151,11 +151,11 @@ namespace Syrovio.Phone.Managers
             {
                 return;
             }
-            if (machine.CommandSendType == "字符方式")
+            if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_CHAR)
             {
                 SendData(command);
             }
-            else if (machine.CommandSendType == "十六进制方式")
+            else if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_HEX)
             {
                 string[] s = command.Split(' ');
                 byte[] bytes = new byte[s.Length];
@@ -185,11 +185,11 @@ namespace Syrovio.Phone.Managers
             {
                 return;
             }
-            if (machine.CommandSendType == "字符方式")
+            if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_CHAR)
             {
                 SendData(command);
             }
-            else if (machine.CommandSendType == "十六进制方式")
+            else if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_HEX)
             {
                 string[] s = command.Split(' ');
                 byte[] bytes = new byte[s.Length];
@@ -392,7 +392,7 @@ namespace Syrovio.Phone.Managers
             {
                 return;
             }
-            if (machine.CommandSendType == "字符方式")
+            if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_CHAR)
             {
                 command = command.Replace("[PhoneNo]", "0");
                 command = command.Replace("[HH]", "1");
@@ -403,7 +403,7 @@ namespace Syrovio.Phone.Managers
                 logger.Info("设置叫醒指令:" + command);
                 SendData(command);
             }
-            else if (machine.CommandSendType == "十六进制方式")
+            else if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_HEX)
             {
                 string[] s = command.Split(' ');
                 byte[] bytes = new byte[s.Length];
@@ -446,7 +446,7 @@ namespace Syrovio.Phone.Managers
             {
                 return;
             }
-            if (machine.CommandSendType == "字符方式")
+            if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_CHAR)
             {
                 command = command.Replace("[PhoneNo]", "0");
                 if(command.Contains("[HH]"))
@@ -464,7 +464,7 @@ namespace Syrovio.Phone.Managers
                 logger.Info("取消叫醒指令:" + command);
                 SendData(command);
             }
-            else if (machine.CommandSendType == "十六进制方式")
+            else if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_HEX)
             {
                 string[] s = command.Split(' ');
                 byte[] bytes = new byte[s.Length];
@@ -508,18 +508,18 @@ namespace Syrovio.Phone.Managers
                 return;
             }
             phoneClass = machine.PhoneClassDict[phoneClass];
-            if (machine.CommandSendType == "字符方式")
+            if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_CHAR)
             {
                 command = command.Replace("[PhoneNo]", "0");
                 command = command.Replace("[PhoneClass]", "1");
-                command = string.Format(command, phoneNo, (int)phoneClass);
+                command = string.Format(command, phoneNo, phoneClass);
                 command = ProcessCRC(command);
                 command = ProcessAscii(command);
                 logger.Info("设置分级等级指令:" + command);
                 SendData(command);
 
             }
-            else if (machine.CommandSendType == "十六进制方式")
+            else if (machine.CommandSendType == Machine.COMMAND_SEND_TYPE_HEX)
             {
                 string[] s = command.Split(' ');
                 byte[] bytes = new byte[s.Length];
@@ -532,7 +532,7 @@ namespace Syrovio.Phone.Managers
                     }
                     else if (si == "[PhoneClass]")
                     {
-                        bytes[i] = Convert.ToByte((int)phoneClass);
+                        bytes[i] = Convert.ToByte(phoneClass);
                     }
                     else
                     {

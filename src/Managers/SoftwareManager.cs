@@ -83,7 +83,7 @@ namespace Syrovio.Phone.Managers
                 xmlTextWriter.WriteStartElement("PhoneSystem");
                 xmlTextWriter.WriteElementString("Name", software.Name);
                 xmlTextWriter.WriteElementString("Type", software.Type.ToString());
-                if (software.Type == 0)
+                if (software.Type == Software.TYPE_DB)
                 {
                     xmlTextWriter.WriteElementString("DbType", software.DbType.ToString());
                     xmlTextWriter.WriteElementString("DbConnectionString", software.DbConnectionString);
@@ -96,7 +96,7 @@ namespace Syrovio.Phone.Managers
                     xmlTextWriter.WriteElementString("CallTimeSpanField", software.CallTimeSpanField);
                     xmlTextWriter.WriteElementString("MoneyField", software.MoneyField);
                 }
-                else if (software.Type == 1)
+                else if (software.Type == Software.TYPE_FILE)
                 {
                     xmlTextWriter.WriteElementString("FileType", software.FileType.ToString());
                     xmlTextWriter.WriteElementString("FilenameFormat", software.FilenameFormat);

@@ -47,7 +47,7 @@ namespace Syrovio.Phone.Managers
             dataFilePath = appSettingsManager.GetSetting("Receiver.Software.DataFilePath");
             password = appSettingsManager.GetSetting("Receiver.Software.Password");
 
-            if (software.Type == 0)
+            if (software.Type == Software.TYPE_DB)
             {
                 connectionString = software.DbConnectionString.Replace("DataFilePath", dataFilePath);
                 if (password != null)
@@ -55,7 +55,7 @@ namespace Syrovio.Phone.Managers
                     connectionString = connectionString.Replace("DbPassword", password);
                 }
             }
-            else if (software.Type == 1)
+            else if (software.Type == Software.TYPE_FILE)
             {
                 dataFilePath = dataFilePath.Substring(0, dataFilePath.LastIndexOf(Path.DirectorySeparatorChar));
             }
@@ -108,11 +108,11 @@ namespace Syrovio.Phone.Managers
                 for (DateTime tmp = lastProcessDate.Date; tmp <= today.Date; tmp = tmp.AddDays(1))
                 {
                     bool isFinishAllProcess = true;
-                    if(software.Type == 0)
+                    if(software.Type == Software.TYPE_DB)
                     {
                         isFinishAllProcess = ProcessDbPhoneBills(tmp);
                     }
-                    else if (software.Type == 1)
+                    else if (software.Type == Software.TYPE_FILE)
                     {
                         bool isFinishProcessYesterday = ProcessFilePhoneBills(tmp.AddDays(-1), true);
                         bool isFinishProcessToday = ProcessFilePhoneBills(tmp, false);
@@ -185,11 +185,11 @@ namespace Syrovio.Phone.Managers
                         callStartTime = GetCallStartTime(dr[software.CallStartDateField].ToString().Trim(), software.CallStartDateFormat, dr[software.CallStartTimeField].ToString().Trim(), software.CallStartTimeFormat);
                     }
                     phoneBill.CallStartTime = callStartTime;
-                    if (software.CallTimeSpanType == 0)
+                    if (software.CallTimeSpanType == (int)Constants.COLLECTION_SOFTWARE_CALL_TIMESPAN_TYPE.HHMMSS)
                     {
                         phoneBill.CallTimeSpan = GetCallTimeSpan(dr[software.CallTimeSpanField].ToString().Trim());
                     }
-                    else if (software.CallTimeSpanType == 1)
+                    else if (software.CallTimeSpanType == (int)Constants.COLLECTION_SOFTWARE_CALL_TIMESPAN_TYPE.INT)
                     {
                         phoneBill.CallTimeSpan = int.Parse(dr[software.CallTimeSpanField].ToString().Trim());
                     }                    
@@ -284,11 +284,11 @@ namespace Syrovio.Phone.Managers
                             phoneBill.CallNumber = callNumber;
                             phoneBill.CalledNumber = calledNumber;
                             phoneBill.CallStartTime = GetCallStartTime(callStartTime, software.CallStartTimeFormat);
-                            if (software.CallTimeSpanType == 0)
+                            if (software.CallTimeSpanType == (int)Constants.COLLECTION_SOFTWARE_CALL_TIMESPAN_TYPE.HHMMSS)
                             {
                                 phoneBill.CallTimeSpan = GetCallTimeSpan(callTimeSpan);
                             }
-                            else if (software.CallTimeSpanType == 1)
+                            else if (software.CallTimeSpanType == (int)Constants.COLLECTION_SOFTWARE_CALL_TIMESPAN_TYPE.INT)
                             {
                                 phoneBill.CallTimeSpan = int.Parse(callTimeSpan);
                             }

@@ -44,7 +44,7 @@ namespace Syrovio.Phone.Services
             IList<DiscountPeriod> list = discountPeriodDao.GetAll();
             foreach (DiscountPeriod dp in list)
             {
-                if (dp.Type == "每天")
+                if (dp.Type == DiscountPeriod.TYPE_EVERYDAY)
                 {
                     if (!discountPeriodEverydayDict.ContainsKey(dp.Code))
                     {
@@ -52,7 +52,7 @@ namespace Syrovio.Phone.Services
                     }
                     discountPeriodEverydayDict[dp.Code].Add(dp);
                 }
-                else if (dp.Type == "每周")
+                else if (dp.Type == DiscountPeriod.TYPE_WEEK)
                 {
                     if (!discountPeriodWeekDict.ContainsKey(dp.Code))
                     {
@@ -60,7 +60,7 @@ namespace Syrovio.Phone.Services
                     }
                     discountPeriodWeekDict[dp.Code].Add(dp);
                 }
-                else if (dp.Type == "指定日期")
+                else if (dp.Type == DiscountPeriod.TYPE_DATE)
                 {
                     if (!discountPeriodDateDict.ContainsKey(dp.Code))
                     {
@@ -70,9 +70,9 @@ namespace Syrovio.Phone.Services
                 }
             }
 
-            defaultLocalPhoneArea = phoneAreaDao.GetDefault(0);
-            defaultDomesticPhoneArea = phoneAreaDao.GetDefault(1);
-            defaultOverseasPhoneArea = phoneAreaDao.GetDefault(2);
+            defaultLocalPhoneArea = phoneAreaDao.GetDefault(PhoneArea.TYPE_LOCAL);
+            defaultDomesticPhoneArea = phoneAreaDao.GetDefault(PhoneArea.TYPE_DOMESTIC);
+            defaultOverseasPhoneArea = phoneAreaDao.GetDefault(PhoneArea.TYPE_OVERSEAS);
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace Syrovio.Phone.Services
             criterions.Add(Restrictions.Lt("CallStartTime", endTime));
             criterions.Add(Restrictions.Or(
                 Restrictions.IsNull("SendResult"),
-                Restrictions.Not(Restrictions.Eq("SendResult", "500"))
+                Restrictions.Not(Restrictions.Eq("SendResult", Sender.RESULT_FAIL))
             ));
 
             if (callNumber.Length > 0)
@@ -378,14 +378,14 @@ namespace Syrovio.Phone.Services
             }
             else
             {
-                if (phoneArea.Type == 1) // 国内区域
+                if (phoneArea.Type == PhoneArea.TYPE_DOMESTIC) // 国内区域
                 {
                     if (defaultDomesticPhoneArea.DiscountPeriodCode != null)
                     {
                         return defaultDomesticPhoneArea.DiscountPeriodCode;
                     }
                 }
-                else if (phoneArea.Type == 2) // 国外区域
+                else if (phoneArea.Type == PhoneArea.TYPE_OVERSEAS) // 国外区域
                 {
                     if (defaultOverseasPhoneArea.DiscountPeriodCode != null)
                     {
