@@ -12,7 +12,7 @@ namespace Syrovio.Phone.Forms
 {
     public class SoftwareForm : Form
     {
-        private Syrovio.Phone.Managers.Software software;
+        private Software software;
         #region 控件
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Label label1;
@@ -160,7 +160,7 @@ namespace Syrovio.Phone.Forms
         {
             if (software == null)
             {
-                software = new Syrovio.Phone.Managers.Software();
+                software = new Software();
             }
             software.Name = nameTextBox.Text.Trim();
             software.CallStartDateFormat = callStartDateFormatTextBox.Text.Trim();
@@ -226,12 +226,12 @@ namespace Syrovio.Phone.Forms
         private void openButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog fileDialog = new OpenFileDialog();
-            fileDialog.InitialDirectory = System.IO.Path.Combine(Syrovio.Phone.Utils.Util.GetDataDirectory(), "Softwares");
+            fileDialog.InitialDirectory = System.IO.Path.Combine(Util.GetDataDirectory(), "Softwares");
             fileDialog.Filter = "Xml Files(*.xml)|*.xml";
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
                 string filename = fileDialog.FileName;
-                software = Syrovio.Phone.Managers.SoftwareManager.LoadSoftware(filename);
+                software = SoftwareManager.LoadSoftware(filename);
                 LoadData();
             }
         }
@@ -241,13 +241,13 @@ namespace Syrovio.Phone.Forms
             if (ValidateData())
             {
                 SaveFileDialog fileDialog = new SaveFileDialog();
-                fileDialog.InitialDirectory = System.IO.Path.Combine(Syrovio.Phone.Utils.Util.GetDataDirectory(), "Softwares");
+                fileDialog.InitialDirectory = System.IO.Path.Combine(Util.GetDataDirectory(), "Softwares");
                 fileDialog.Filter = "Xml Files(*.xml)|*.xml";
                 if (fileDialog.ShowDialog() == DialogResult.OK)
                 {
                     string filename = fileDialog.FileName;
                     StoreData();
-                    Syrovio.Phone.Managers.SoftwareManager.StoreSoftware(filename, software);
+                    SoftwareManager.StoreSoftware(filename, software);
                 }
             }
         }
