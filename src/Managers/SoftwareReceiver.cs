@@ -24,10 +24,10 @@ namespace Syrovio.Phone.Managers
         private string connectionString;
         private DateTime lastDataFileWriteTime;
         private DateTime lastProcessDate;
-        private DateTime lastFileWriteTime1;
-        private DateTime lastFileWriteTime2;
-        private DateTime lastProcessDate1;
-        private DateTime lastProcessDate2;
+        private DateTime lastYesterdayFileWriteTime;
+        private DateTime lastTodayFileWriteTime;
+        private DateTime lastYesterdayProcessDate;
+        private DateTime lastTodayProcessDate;
 
         public SoftwareReceiver()
         {
@@ -105,26 +105,26 @@ namespace Syrovio.Phone.Managers
             while (isRunning)
             {
                 DateTime today = DateTime.Now;
-                for (DateTime tmp = lastProcessDate.Date; tmp <= today.Date; tmp = tmp.AddDays(1))
+                for (DateTime date = lastProcessDate.Date; date <= today.Date; date = date.AddDays(1))
                 {
                     bool isFinishAllProcess = true;
                     if(software.Type == Software.TYPE_DB)
                     {
-                        isFinishAllProcess = ProcessDbPhoneBills(tmp);
+                        isFinishAllProcess = ProcessDbPhoneBills(date);
                     }
                     else if (software.Type == Software.TYPE_FILE)
                     {
-                        bool isFinishProcessYesterday = ProcessFilePhoneBills(tmp.AddDays(-1), true);
-                        bool isFinishProcessToday = ProcessFilePhoneBills(tmp, false);
+                        bool isFinishProcessYesterday = ProcessFilePhoneBills(date.AddDays(-1), true);
+                        bool isFinishProcessToday = ProcessFilePhoneBills(date, false);
                         isFinishAllProcess = isFinishProcessYesterday && isFinishProcessToday;
                     }
                     
                     if (isFinishAllProcess)
                     {
-                        lastProcessDate = tmp;
+                        lastProcessDate = date;
                         try
                         {
-                            appSettingsManager.UpdateSetting("Receiver.Software.LastProcessDate", tmp.ToString("yyyy-MM-dd"));
+                            appSettingsManager.UpdateSetting("Receiver.Software.LastProcessDate", date.ToString("yyyy-MM-dd"));
                         }
                         catch (Exception e)
                         {
@@ -239,21 +239,21 @@ namespace Syrovio.Phone.Managers
 
             if (isYesterday)
             {
-                if (fileInfo.LastWriteTime == lastFileWriteTime1 && date == lastProcessDate1)
+                if (fileInfo.LastWriteTime == lastYesterdayFileWriteTime && date == lastYesterdayProcessDate)
                 {
                     return true;
                 }
-                lastFileWriteTime1 = fileInfo.LastWriteTime;
-                lastProcessDate1 = date;
+                lastYesterdayFileWriteTime = fileInfo.LastWriteTime;
+                lastYesterdayProcessDate = date;
             }
             else
             {
-                if (fileInfo.LastWriteTime == lastFileWriteTime2 && date == lastProcessDate2)
+                if (fileInfo.LastWriteTime == lastTodayFileWriteTime && date == lastTodayProcessDate)
                 {
                     return true;
                 }
-                lastFileWriteTime2 = fileInfo.LastWriteTime;
-                lastProcessDate2 = date;
+                lastTodayFileWriteTime = fileInfo.LastWriteTime;
+                lastTodayProcessDate = date;
             }
 
             string[] dataLines = null;
