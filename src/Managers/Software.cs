@@ -11,7 +11,7 @@ namespace Syrovio.Phone.Managers
         public const int DB_TYPE_SQL_SERVER = 1;
 
         public const int FILE_TYPE_POSITION = 0;
-        public const int FILE_TYPE_SEPERATOR = 1;
+        public const int FILE_TYPE_SEPARATOR = 1;
 
         #region 基本信息
         private string name;
